@@ -12,5 +12,14 @@ namespace SignIn.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8080/api/")]
+        public string urlRegister {
+            get {
+                return ((string)(this["urlRegister"]));
+            }
+        }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using SignInHelper;
 using Newtonsoft.Json;
-using SignInHelper.Json;
+using static SignInHelper.Json;
 using System.Collections.Specialized;
 using SignInPhone.Forms;
 using System.Drawing;

@@ -8,7 +8,7 @@ using System.Collections.Specialized;
 using System.Windows.Forms;
 
 using SignInHelper;
-using SignInHelper.Json;
+using static SignInHelper.Json;
 using Newtonsoft.Json;
 
 namespace SignInEmail.Forms
@@ -285,7 +285,7 @@ namespace SignInEmail.Forms
                 switch (t.Name)
                 {
                     case "TxtPhoneNumber":
-                        t.Text = language.Phone;
+                        t.Text = language.Account;
                         break;
                     case "TxtVerificationCode":
                         t.Text = language.IdentifyingCode;

@@ -1,5 +1,5 @@
 using SignInHelper;
-using SignInHelper.Json;
+using static SignInHelper.Json;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

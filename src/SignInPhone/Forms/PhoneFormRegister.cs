@@ -9,10 +9,9 @@ using System.Collections.Specialized;
 using Newtonsoft.Json;
 using System.Threading;
 using SignInHelper;
-using SignInHelper.Json;
+using static SignInHelper.Json;
 using System.Reflection;
 using System.Collections;
-using SignIn.Forms;
 
 namespace SignInPhone.Forms
 {
@@ -66,6 +65,7 @@ namespace SignInPhone.Forms
                 head_pic = "",
                 accountType = 1,
                 province = "",
+                trade = "",
                 customTrade = "",
                 source = 4,
                 city = "",

@@ -9,7 +9,7 @@
  * whether its content is the user's own.
  */
 using SignInHelper;
-using SignInHelper.Json;
+using static SignInHelper.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
