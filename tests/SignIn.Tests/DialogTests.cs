@@ -98,7 +98,11 @@ namespace SignIn.Tests
         {
             bool signedIn = true;
             Ui.Run(() => signedIn = Ui.Signin(false, out account, out userId, out headPic),
-                Ui.On<EmailFormLogIn>(f => Ui.Click(f, "CloseWindow")));
+                Ui.On<EmailFormLogIn>(f =>
+                {
+                    Assert.Equal("Sign in", Ui.Find<Control>(f, "BtnSignIn").Text); // en keeps the neutral resources
+                    Ui.Click(f, "CloseWindow");
+                }));
             Assert.False(signedIn);
             Assert.Equal("", account + userId + headPic);
         }
@@ -150,7 +154,8 @@ namespace SignIn.Tests
             string phone = Ui.NewPhone();
             bool signedIn = false;
             Ui.Run(() => signedIn = Ui.Signin(true, out account, out userId, out headPic),
-                RegisterByPhone(phone, "secret12").Concat(new[] { SignIn<PhoneFormLogIn>(phone, "secret12") }).ToArray());
+                new[] { Ui.On<PhoneFormLogIn>(f => Assert.Equal("登录", Ui.Find<Control>(f, "BtnSignIn").Text)) } // zh resources
+                    .Concat(RegisterByPhone(phone, "secret12")).Concat(new[] { SignIn<PhoneFormLogIn>(phone, "secret12") }).ToArray());
             Assert.True(signedIn);
             Assert.Equal(phone, account);
             Assert.NotEmpty(userId);
