@@ -69,16 +69,14 @@ namespace SignInHelper
             // influence what the server returns.
             webRequest.ContentType = "text/html;charset=UTF-8";
 
-            WebResponse webResponse = webRequest.GetResponse();
+            using WebResponse webResponse = webRequest.GetResponse();
 
             Stream stream = webResponse.GetResponseStream();
-            // Encoding.Default is the machine's ANSI code page, not UTF-8, so non-ASCII text in a
-            // UTF-8 reply can come out garbled.
-            StreamReader streamReader = new StreamReader(stream, System.Text.Encoding.Default);
+            // The JSON replies are UTF-8, so they are not decoded with the ANSI code page.
+            using StreamReader streamReader = new StreamReader(stream, System.Text.Encoding.UTF8);
 
             string text = streamReader.ReadToEnd();
-            // Close runs only when ReadToEnd succeeds; an exception while reading leaves the
-            // reader and response open.
+            // The using declarations also close the reader and response when reading throws.
             streamReader.Close();
             webResponse.Close();
             return (text);

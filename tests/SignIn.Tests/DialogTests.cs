@@ -218,8 +218,9 @@ namespace SignIn.Tests
         }
 
         [Fact]
-        public void FailedSignIn_IsLogged()
+        public void Offline_FailuresAreLogged_AndRegistrationStillOpens()
         {
+            Ui.Start();
             string log = AppDomain.CurrentDomain.BaseDirectory + "SignIn.log"; // where the library writes it
             File.Delete(log);
             string service = Public.urlRegister;
@@ -228,6 +229,12 @@ namespace SignIn.Tests
             {
                 Ui.Run(() => Ui.Signin(true, out account, out userId, out headPic),
                     SignIn<PhoneFormLogIn>("13800138000", "secret12"),
+                    Ui.On<PhoneFormLogIn>(f => Ui.Click(f, "BtnRegister")),
+                    Ui.On<PhoneFormRegister>(f =>
+                    {
+                        Assert.Empty(Ui.Find<ComboBox>(f, "CmbIndustry").Items); // no industries without the service
+                        Ui.Click(f, "BtnReturn");
+                    }),
                     Ui.On<PhoneFormLogIn>(f => Ui.Click(f, "CloseWindow")));
             }
             finally { Public.urlRegister = service; }

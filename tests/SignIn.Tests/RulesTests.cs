@@ -69,9 +69,9 @@ namespace SignIn.Tests
         public void GetjsonText_FillsTheProductList()
         {
             string path = Path.GetTempFileName();
-            File.WriteAllText(path, "{\"code\":0,\"message\":\"ok\",\"data\":[{\"id\":7,\"name\":\"P1\",\"img_url\":\"p1.png\",\"state\":\"1\",\"data\":[{\"id\":1,\"name\":\"v1\",\"state\":\"1\"}]}]}");
+            File.WriteAllText(path, "{\"code\":0,\"message\":\"ok\",\"data\":[{\"id\":7,\"name\":\"打印机 P1\",\"img_url\":\"p1.png\",\"state\":\"1\",\"data\":[{\"id\":1,\"name\":\"v1\",\"state\":\"1\"}]}]}");
             Json.GetjsonText(new Uri(path).AbsoluteUri);
-            Assert.Equal("P1", Json.data.Single().name);
+            Assert.Equal("打印机 P1", Json.data.Single().name); // UTF-8, whatever the machine's code page
             Assert.Equal("v1", Json.data.Single().data.Single().name);
             File.Delete(path);
         }

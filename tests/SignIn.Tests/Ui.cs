@@ -125,9 +125,13 @@ namespace SignIn.Tests
             return (T)form.Controls.Find(name, true).Single();
         }
 
+        /// <summary>Types into the box as a person does: the box gets the focus, takes the text and loses the focus.</summary>
         public static void Type(Form form, string name, string text)
         {
-            Find<Control>(form, name).Text = text;
+            Control box = Find<Control>(form, name);
+            typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            box.Text = text;
+            typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
         }
 
         /// <summary>Raises the control's Click event, as a mouse click does.</summary>

@@ -83,11 +83,11 @@ namespace SignInEmail.Forms
         {
             try
             {
-                if (this.signIn.email.Length < 3)
+                if (this.signIn.email.Length < 3 || this.TxtPhoneNumber.Tag.ToString() != "true")
                 {
                     MessageBox.Show(language.Peea);
                 }
-                else if (this.signIn.password.Length < 6 || this.signIn.password.Length > 16)
+                else if (this.signIn.password.Length < 6 || this.signIn.password.Length > 16 || this.TxtPassword.Tag.ToString() != "true")
                 {
                     MessageBox.Show(language.Plsbb);
                 }
@@ -121,7 +121,7 @@ namespace SignInEmail.Forms
                         string text = fieldInfo2.GetValue(this.signIn).ToString();
                         nameValueCollection.Add(name2, text);
                     }
-                    WebClient webClient = new WebClient();
+                    using WebClient webClient = new WebClient();
                     webClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                     byte[] bytes = webClient.UploadValues(urlRegister, "POST", nameValueCollection);
                     string @string = Encoding.UTF8.GetString(bytes);
@@ -152,6 +152,7 @@ namespace SignInEmail.Forms
             catch (Exception ex)
             {
                 SimpleLog_SignIn.Log("登录", ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 

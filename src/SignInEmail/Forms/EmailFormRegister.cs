@@ -90,7 +90,7 @@ namespace SignInEmail.Forms
         }
         private void BtnRegister_Click(object sender, EventArgs e)
         {
-            if (register.email.Length < 3) { MessageBox.Show(language.Peea); return; }
+            if (register.email.Length < 3 || TxtPhoneNumber.Tag.ToString() != "true") { MessageBox.Show(language.Peea); return; }
             // register.password holds whichever password box changed last. The equality check
             // makes either value acceptable.
             if (register.password.Length < 6 || register.password.Length > 16 || TxtPassword.Text != TxtDuplicatepassword.Text) { MessageBox.Show(language.Plsbb); return; }
@@ -100,7 +100,7 @@ namespace SignInEmail.Forms
             {
                 register.userName = register.email;
                 string url = Public.urlRegister;
-                WebClient MyWebClient = new WebClient();
+                using WebClient MyWebClient = new WebClient();
                 MyWebClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                 // The timestamp is part of the signed content, so it must be set before the
                 // signature is computed.
@@ -144,7 +144,8 @@ namespace SignInEmail.Forms
         private void BtnGetVerificationCode_Click(object sender, EventArgs e)
         {
             // Sending a code needs more than 3 characters, while registering accepts exactly 3.
-            if (register.email.Length <= 3) { MessageBox.Show(language.Peea); return; }
+            // Both need an e-mail that the user typed, not the placeholder.
+            if (register.email.Length <= 3 || TxtPhoneNumber.Tag.ToString() != "true") { MessageBox.Show(language.Peea); return; }
             // Tag is object, so == compares references. It matches only because every value
             // assigned to it is a string literal.
             if (BtnGetVerificationCode.Tag == "true")
@@ -152,7 +153,7 @@ namespace SignInEmail.Forms
                 try
                 {
                     string url = Public.urlRegister;
-                    WebClient MyWebClient = new WebClient();
+                    using WebClient MyWebClient = new WebClient();
                     MyWebClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                     verificationCode.timestamp = Public.GettimeStamp(DateTime.Now);
                     IDictionary<string, string> dic = new SortedDictionary<string, string>();
@@ -179,12 +180,15 @@ namespace SignInEmail.Forms
                     {
                         // The countdown runs on its own thread so that Sleep does not freeze the
                         // dialog.
-                        System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(Timer));
+                        // The button is blocked before the countdown starts, so a click queued
+                        // meanwhile sends nothing.
+                        System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(Timer)) { IsBackground = true };
+                        BtnGetVerificationCode.Tag = "false";
                         t.Start(60);
                     }
                     else MessageBox.Show(rr.Reason);
                 }
-                catch (Exception err){ SimpleLog_SignIn.Log(language.SendVerificationCode, err.Message); }
+                catch (Exception err){ SimpleLog_SignIn.Log(language.SendVerificationCode, err.Message); MessageBox.Show(language.GetVerificationCodeFail); }
             }
         }
         /// <summary>

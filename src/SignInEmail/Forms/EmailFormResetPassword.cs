@@ -81,12 +81,12 @@ namespace SignInEmail.Forms
             try
             {
                 // The e-mail must have at least 3 characters before a reset is posted.
-                if (resetPassword.email.Length < 3)
+                if (resetPassword.email.Length < 3 || TxtPhoneNumber.Tag.ToString() != "true")
                 {
                     MessageBox.Show(language.Peea);
                     return;
                 }
-                if (resetPassword.code != TxtVerificationCode.Text)
+                if (resetPassword.code != TxtVerificationCode.Text || TxtVerificationCode.Tag.ToString() != "true")
                 {
                     MessageBox.Show(language.ErrorVerificationCode);
                     return;
@@ -128,7 +128,7 @@ namespace SignInEmail.Forms
                 {
                     postData.Add(field.Name, field.GetValue(resetPassword).ToString());
                 }
-                var webClient = new WebClient();
+                using var webClient = new WebClient();
                 // The server receives the chosen UI language in a "language" header.
                 webClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                 byte[] responseArray = webClient.UploadValues(url, "POST", postData);
@@ -148,8 +148,10 @@ namespace SignInEmail.Forms
             catch (Exception e1)
 
             {
-                // Network or parsing failures are only logged. The user sees no message.
+                // Network or parsing failures are logged, and the user is told that the change
+                // failed.
                 SimpleLog_SignIn.Log(e1.Message);
+                MessageBox.Show(language.ModificationFailed);
             }
         }
         /// <summary>
@@ -159,8 +161,8 @@ namespace SignInEmail.Forms
         /// <param name="e"></param>
         private void BtnGetVerificationCode_Click(object sender, EventArgs e)
         {
-            // A code is requested only when the e-mail has more than 3 characters, for example 4.
-            if (resetPassword.email.Length > 3)
+            // A code is requested only for a typed e-mail of more than 3 characters, for example 4.
+            if (resetPassword.email.Length > 3 && TxtPhoneNumber.Tag.ToString() == "true")
             {
                 if (BtnGetVerificationCode.Tag.ToString() == "true")
                 {
@@ -200,7 +202,7 @@ namespace SignInEmail.Forms
                             else
                                 postData.Add(field.Name, field.GetValue(verificationCode).ToString());
                         }
-                        var webClient = new WebClient();
+                        using var webClient = new WebClient();
                         webClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                         byte[] responseArray = webClient.UploadValues(url, "POST", postData);
                         var returnValue = Encoding.UTF8.GetString(responseArray);
@@ -209,7 +211,10 @@ namespace SignInEmail.Forms
                         {
                             // The countdown runs on its own thread so that its one-second sleeps
                             // do not freeze the form.
-                            Thread t1 = new Thread(new ParameterizedThreadStart(Timer));
+                            Thread t1 = new Thread(new ParameterizedThreadStart(Timer)) { IsBackground = true };
+                            // The button is blocked before the countdown starts, so a click
+                            // queued meanwhile sends nothing.
+                            BtnGetVerificationCode.Tag = "false";
                             // With a start of 60, the button shows 59 down to 0, one value per
                             // second, and is re-enabled after about 60 seconds.
                             t1.Start(60);
@@ -223,6 +228,7 @@ namespace SignInEmail.Forms
                     catch (Exception e2)
                     {
                         SimpleLog_SignIn.Log(language.SendVerificationCode, e2.Message);
+                        MessageBox.Show(language.GetVerificationCodeFail);
                     }
                 }
             }

@@ -82,7 +82,7 @@ namespace SignInPhone.Forms
                     MessageBox.Show(language.ErrorPhoneNumber);
                     return;
                 }
-                if (signIn.password.Length < 6 || signIn.password.Length > 16)
+                if (signIn.password.Length < 6 || signIn.password.Length > 16 || TxtPassword.Tag.ToString() != "true")
                 {
                     MessageBox.Show(language.ErrorPassword);
                     return;
@@ -101,7 +101,7 @@ namespace SignInPhone.Forms
                 {
                     nvc.Add(f.Name, f.GetValue(signIn).ToString());
                 }
-                WebClient webClient = new WebClient();
+                using WebClient webClient = new WebClient();
                 webClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                 string s = Encoding.UTF8.GetString(webClient.UploadValues(url, "POST", nvc));
                 RegistrationReturn1 rr = JsonConvert.DeserializeObject<RegistrationReturn1>(s);
@@ -124,6 +124,7 @@ namespace SignInPhone.Forms
             catch (Exception ex)
             {
                 SimpleLog_SignIn.Log("登录", ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 

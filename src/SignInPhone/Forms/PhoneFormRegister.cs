@@ -36,9 +36,10 @@ namespace SignInPhone.Forms
 
             ShowInTaskbar = false;
             Init();
-            // This is a synchronous network call with no catch, so a network or parse failure is
-            // thrown out of the constructor.
-            GetIndustry();
+            // This is a synchronous network call. A network or parse failure is logged, and the
+            // form opens with an empty industry list.
+            try { GetIndustry(); }
+            catch (Exception ex) { SimpleLog_SignIn.Log(ex.Message); }
 
         }
         #endregion
@@ -123,7 +124,7 @@ namespace SignInPhone.Forms
         void GetIndustry()
         {
             string url = Public.urlRegister;
-            WebClient web = new WebClient();
+            using WebClient web = new WebClient();
             web.Headers.Add("language", LanguageAdmin._DefaultLanguage);
 
             #region 签名
@@ -225,7 +226,7 @@ namespace SignInPhone.Forms
                 if (Public.IsPhoneNumber(TxtPhoneNumber.Text))
                 {
                     string url = Public.urlRegister;
-                    WebClient web = new WebClient();
+                    using WebClient web = new WebClient();
                     web.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
 
                     #region 签名
@@ -291,14 +292,14 @@ namespace SignInPhone.Forms
                 try
                 {
                     //启动倒计时
-                    Thread threadTimer = new Thread(Timer);
+                    Thread threadTimer = new Thread(Timer) { IsBackground = true };
                     // The countdown starts before the request, so clicks made while the SMS call
                     // is still waiting are already ignored.
                     threadTimer.Start(60);
 
                     #region 获取验证码
                     string url = Public.urlRegister;
-                    WebClient web = new WebClient();
+                    using WebClient web = new WebClient();
                     web.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
 
                     #region 签名
@@ -339,6 +340,7 @@ namespace SignInPhone.Forms
                 catch (Exception ex)
                 {
                     SimpleLog_SignIn.Log(language.SendVerificationCode, ex.Message);
+                    MessageBox.Show(language.GetVerificationCodeFail);
                 }
             }
             else { MessageBox.Show(language.PhoneNumber); }

@@ -112,7 +112,7 @@ namespace SignInPhone.Forms
                     MessageBox.Show(language.ErrorPhoneNumber);
                     return;
                 }
-                if (resetPassword.code != TxtVerificationCode.Text)
+                if (resetPassword.code != TxtVerificationCode.Text || TxtVerificationCode.Tag.ToString() != "true")
                 {
                     MessageBox.Show(language.ErrorVerificationCode);
                     return;
@@ -155,7 +155,7 @@ namespace SignInPhone.Forms
                     }
 
                     // POST请求
-                    WebClient client = new WebClient();
+                    using WebClient client = new WebClient();
                     client.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                     // UploadValues blocks the UI thread until the reply arrives.
                     byte[] responseArray = client.UploadValues(url, "POST", postValues);
@@ -176,9 +176,10 @@ namespace SignInPhone.Forms
             }
             catch (Exception ex)
             {
-                // Network, JSON and null-field failures are only logged, and the user sees no
-                // message.
+                // Network, JSON and null-field failures are logged, and the user is told that the
+                // change failed.
                 SimpleLog_SignIn.Log(ex.Message);
+                MessageBox.Show(language.ModificationFailed);
                 return;
             }
         }
@@ -202,7 +203,7 @@ namespace SignInPhone.Forms
             {
                 // The countdown starts before the request, so the button stays locked for 60
                 // seconds even if sending fails.
-                Thread thread = new Thread(new ParameterizedThreadStart(Timer));
+                Thread thread = new Thread(new ParameterizedThreadStart(Timer)) { IsBackground = true };
                 thread.Start(60);
                 string url = Public.urlRegister;
                 verificationCode.timestamp = Public.GettimeStamp(DateTime.Now);
@@ -225,7 +226,7 @@ namespace SignInPhone.Forms
                     postValues.Add(p.Name, p.GetValue(verificationCode).ToString());
                 }
                 // POST请求
-                WebClient client = new WebClient();
+                using WebClient client = new WebClient();
                 client.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                 byte[] responseArray = client.UploadValues(url, "POST", postValues);
                 string result = Encoding.UTF8.GetString(responseArray);
@@ -244,6 +245,7 @@ namespace SignInPhone.Forms
             catch (Exception ex)
             {
                 SimpleLog_SignIn.Log(language.SendVerificationCode, ex.Message);
+                MessageBox.Show(language.GetVerificationCodeFail);
                 return;
             }
         }
