@@ -76,9 +76,7 @@ namespace SignInHelper
             using StreamReader streamReader = new StreamReader(stream, System.Text.Encoding.UTF8);
 
             string text = streamReader.ReadToEnd();
-            // The using declarations also close the reader and response when reading throws.
-            streamReader.Close();
-            webResponse.Close();
+            // The using declarations close the reader and response, also when reading throws.
             return (text);
         }
 

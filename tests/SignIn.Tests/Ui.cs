@@ -129,15 +129,21 @@ namespace SignIn.Tests
         public static void Type(Form form, string name, string text)
         {
             Control box = Find<Control>(form, name);
-            typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            Raise(box, "OnEnter");
             box.Text = text;
-            typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            Raise(box, "OnLeave");
         }
 
         /// <summary>Raises the control's Click event, as a mouse click does.</summary>
         public static void Click(Form form, string name)
         {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Find<Control>(form, name), new object[] { EventArgs.Empty });
+            Raise(Find<Control>(form, name), "OnClick");
+        }
+
+        /// <summary>Calls the control's protected On... method, which raises that event.</summary>
+        static void Raise(Control control, string method)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
         }
     }
 }
