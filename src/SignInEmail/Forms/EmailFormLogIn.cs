@@ -14,9 +14,6 @@ using System.Text;
 using System.Net;
 using CustomFormStyle;
 using System.Threading;
-using System.Runtime.CompilerServices;
-using System.CodeDom.Compiler;
-using System.Resources;
 
 namespace SignInEmail.Forms
 {
@@ -26,12 +23,9 @@ namespace SignInEmail.Forms
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(LanguageAdmin._DefaultLanguage);
             this.InitializeComponent();
-            Button btnSignIn = this.BtnSignIn;
-            Color mouseDownBackColor;
-            this.BtnForgetPassword.FlatAppearance.MouseDownBackColor = mouseDownBackColor = this.BtnEmailRegister.FlatAppearance.MouseDownBackColor = Struct.BackgroundColor;
-            btnSignIn.BackColor = mouseDownBackColor;
+            this.BtnSignIn.BackColor = this.BtnForgetPassword.FlatAppearance.MouseDownBackColor = this.BtnEmailRegister.FlatAppearance.MouseDownBackColor = Struct.BackgroundColor;
             this.Init();
-            base.ShowInTaskbar = false;
+            this.ShowInTaskbar = false;
         }
 
         private void Init()
@@ -52,13 +46,8 @@ namespace SignInEmail.Forms
                 this.TxtPassword.PasswordChar = '*';
                 this.TxtPhoneNumber.Text = LanguageAdmin.Read(EmailFormLogIn.AccountPassword, "/AccountPassword/Account", "");
                 this.TxtPassword.Text = LanguageAdmin.Read(EmailFormLogIn.AccountPassword, "/AccountPassword/Password", "");
-                TextBox txtPassword = this.TxtPassword;
-                TextBox txtPhoneNumber = this.TxtPhoneNumber;
-                object obj;
-                string text2;
-                txtPhoneNumber.Tag = (text2 = "true");
-                txtPassword.Tag = (obj = text2);
-                this.TxtPassword.ForeColor = (this.TxtPhoneNumber.ForeColor = Color.Black);
+                this.TxtPassword.Tag = this.TxtPhoneNumber.Tag = "true";
+                this.TxtPassword.ForeColor = this.TxtPhoneNumber.ForeColor = Color.Black;
             }
             else
             {
@@ -74,9 +63,9 @@ namespace SignInEmail.Forms
         private void CloseWindow_Click(object sender, EventArgs e)
         {
             Struct.accountNumber = string.Empty;
-            base.DialogResult = DialogResult.No;
-            base.Dispose();
-            base.Close();
+            this.DialogResult = DialogResult.No;
+            this.Dispose();
+            this.Close();
         }
 
         private void BtnSignIn_Click(object sender, EventArgs e)
@@ -96,36 +85,28 @@ namespace SignInEmail.Forms
                     string urlRegister = Public.urlRegister;
                     this.signIn.timestamp = Public.GettimeStamp(DateTime.Now);
                     IDictionary<string, string> dictionary = new SortedDictionary<string, string>();
-                    FieldInfo[] fields = this.signIn.GetType().GetFields();
-                    for (int i = 0; i < fields.Length; i++)
+                    foreach (FieldInfo fieldInfo in this.signIn.GetType().GetFields())
                     {
-                        FieldInfo fieldInfo = fields[i];
                         if (fieldInfo.Name == "signature")
                         {
                             dictionary.Add("appKey", Struct.appKey);
                         }
                         else
                         {
-                            string name = fieldInfo.Name;
-                            string text2 = fieldInfo.GetValue(this.signIn).ToString();
-                            dictionary.Add(name, text2);
+                            dictionary.Add(fieldInfo.Name, fieldInfo.GetValue(this.signIn).ToString());
                         }
                     }
                     this.signIn.signature = Public.SHA(Public.GetSignContent(dictionary));
                     NameValueCollection nameValueCollection = new NameValueCollection();
-                    FieldInfo[] fields2 = this.signIn.GetType().GetFields();
-                    for (int j = 0; j < fields2.Length; j++)
+                    foreach (FieldInfo fieldInfo in this.signIn.GetType().GetFields())
                     {
-                        FieldInfo fieldInfo2 = fields2[j];
-                        string name2 = fieldInfo2.Name;
-                        string text = fieldInfo2.GetValue(this.signIn).ToString();
-                        nameValueCollection.Add(name2, text);
+                        nameValueCollection.Add(fieldInfo.Name, fieldInfo.GetValue(this.signIn).ToString());
                     }
                     using WebClient webClient = new WebClient();
                     webClient.Headers.Add("language", LanguageAdmin.LanguageMappingTable(LanguageAdmin._DefaultLanguage));
                     byte[] bytes = webClient.UploadValues(urlRegister, "POST", nameValueCollection);
-                    string @string = Encoding.UTF8.GetString(bytes);
-                    RegistrationReturn1 registrationReturn = JsonConvert.DeserializeObject<RegistrationReturn1>(@string);
+                    string result = Encoding.UTF8.GetString(bytes);
+                    RegistrationReturn1 registrationReturn = JsonConvert.DeserializeObject<RegistrationReturn1>(result);
                     if (registrationReturn.Success.ToLower() == "true")
                     {
                         Public.userId = registrationReturn.data.userid;
@@ -139,8 +120,8 @@ namespace SignInEmail.Forms
                             this.SetDefaultAccountPassword("false", "", "");
                         }
                         Struct.accountNumber = this.signIn.email;
-                        base.DialogResult = DialogResult.OK;
-                        base.Close();
+                        this.DialogResult = DialogResult.OK;
+                        this.Close();
                     }
                     else
                     {
@@ -156,11 +137,11 @@ namespace SignInEmail.Forms
             }
         }
 
-        private void SetDefaultAccountPassword(string check, string PhoneNumber, string Password)
+        private void SetDefaultAccountPassword(string check, string account, string password)
         {
             LanguageAdmin.updateinfo(EmailFormLogIn.AccountPassword, "/AccountPassword/AutomaticLogon", "", check);
-            LanguageAdmin.updateinfo(EmailFormLogIn.AccountPassword, "/AccountPassword/Account", "", PhoneNumber);
-            LanguageAdmin.updateinfo(EmailFormLogIn.AccountPassword, "/AccountPassword/Password", "", Password);
+            LanguageAdmin.updateinfo(EmailFormLogIn.AccountPassword, "/AccountPassword/Account", "", account);
+            LanguageAdmin.updateinfo(EmailFormLogIn.AccountPassword, "/AccountPassword/Password", "", password);
         }
 
         private void TxtPhoneNumber_TextChanged(object sender, EventArgs e)
@@ -179,7 +160,7 @@ namespace SignInEmail.Forms
             {
                 TB.Text = text;
                 TB.ForeColor = Color.FromArgb(150, 150, 150);
-                TB.PasswordChar = Convert.ToChar(0);
+                TB.PasswordChar = '\0';
             }
             else if (TB.Text.Length > Length && TB.Text.Contains(text))
             {
@@ -250,20 +231,14 @@ namespace SignInEmail.Forms
             TextBox textBox = (TextBox)sender;
             if (textBox.Text == "")
             {
-                string name = textBox.Name;
-                if (name != null)
+                switch (textBox.Name)
                 {
-                    if (!(name == "TxtPhoneNumber"))
-                    {
-                        if (name == "TxtPassword")
-                        {
-                            textBox.Text = language.Password;
-                        }
-                    }
-                    else
-                    {
+                    case "TxtPhoneNumber":
                         textBox.Text = language.Account;
-                    }
+                        break;
+                    case "TxtPassword":
+                        textBox.Text = language.Password;
+                        break;
                 }
                 textBox.ForeColor = Color.LightGray;
                 textBox.Tag = "false";
@@ -314,7 +289,7 @@ namespace SignInEmail.Forms
             this.panel1 = new Panel();
             this.panel5.SuspendLayout();
             this.panel3.SuspendLayout();
-            base.SuspendLayout();
+            this.SuspendLayout();
             this.BtnEmailRegister.FlatAppearance.BorderColor = Color.White;
             this.BtnEmailRegister.FlatAppearance.BorderSize = 0;
             this.BtnEmailRegister.FlatAppearance.MouseDownBackColor = Color.FromArgb(199, 0, 10);
@@ -397,24 +372,24 @@ namespace SignInEmail.Forms
             this.AutoScaleMode = AutoScaleMode.Inherit;
             this.BackColor = Color.White;
             componentResourceManager.ApplyResources(this, "$this");
-            base.Controls.Add(this.label1);
-            base.Controls.Add(this.ButPhoneLogIn);
-            base.Controls.Add(this.CloseWindow);
-            base.Controls.Add(this.BtnEmailRegister);
-            base.Controls.Add(this.panel5);
-            base.Controls.Add(this.AutomaticLogon);
-            base.Controls.Add(this.panel3);
-            base.Controls.Add(this.BtnForgetPassword);
-            base.Controls.Add(this.BtnSignIn);
-            base.Controls.Add(this.customForm);
-            base.FormBorderStyle = FormBorderStyle.None;
-            base.Name = "EmailFormLogIn";
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.ButPhoneLogIn);
+            this.Controls.Add(this.CloseWindow);
+            this.Controls.Add(this.BtnEmailRegister);
+            this.Controls.Add(this.panel5);
+            this.Controls.Add(this.AutomaticLogon);
+            this.Controls.Add(this.panel3);
+            this.Controls.Add(this.BtnForgetPassword);
+            this.Controls.Add(this.BtnSignIn);
+            this.Controls.Add(this.customForm);
+            this.FormBorderStyle = FormBorderStyle.None;
+            this.Name = "EmailFormLogIn";
             this.panel5.ResumeLayout(false);
             this.panel5.PerformLayout();
             this.panel3.ResumeLayout(false);
             this.panel3.PerformLayout();
-            base.ResumeLayout(false);
-            base.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
         }
 
         private Struct.SignInEmail signIn;

@@ -128,11 +128,11 @@ namespace SignInPhone.Forms
             }
         }
 
-        private void SetDefaultAccountPassword(string check, string PhoneNumber, string Password)
+        private void SetDefaultAccountPassword(string check, string account, string password)
         {
             LanguageAdmin.updateinfo(AccountPassword, "/AccountPassword/AutomaticLogon", "", check);
-            LanguageAdmin.updateinfo(AccountPassword, "/AccountPassword/Account", "", PhoneNumber);
-            LanguageAdmin.updateinfo(AccountPassword, "/AccountPassword/Password", "", Password);
+            LanguageAdmin.updateinfo(AccountPassword, "/AccountPassword/Account", "", account);
+            LanguageAdmin.updateinfo(AccountPassword, "/AccountPassword/Password", "", password);
         }
 
         private void TxtPhoneNumber_TextChanged(object sender, EventArgs e)
