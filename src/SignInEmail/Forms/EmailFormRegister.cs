@@ -82,10 +82,10 @@ namespace SignInEmail.Forms
 
         private void TxtPhoneNumber_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Key 8 is backspace. Otherwise only '0' to '9' (48 to 57) are let through.
-            if (e.KeyChar != 8)
+            // Backspace passes. Otherwise only '0' to '9' are let through.
+            if (e.KeyChar != '\b')
             {
-                if (e.KeyChar < 48 || e.KeyChar > 57) e.Handled = true;
+                if (e.KeyChar < '0' || e.KeyChar > '9') e.Handled = true;
             }
         }
         private void BtnRegister_Click(object sender, EventArgs e)
@@ -146,9 +146,7 @@ namespace SignInEmail.Forms
             // Sending a code needs more than 3 characters, while registering accepts exactly 3.
             // Both need an e-mail that the user typed, not the placeholder.
             if (register.email.Length <= 3 || TxtPhoneNumber.Tag.ToString() != "true") { MessageBox.Show(language.Peea); return; }
-            // Tag is object, so == compares references. It matches only because every value
-            // assigned to it is a string literal.
-            if (BtnGetVerificationCode.Tag == "true")
+            if (BtnGetVerificationCode.Tag.ToString() == "true")
             {
                 try
                 {
@@ -209,10 +207,10 @@ namespace SignInEmail.Forms
                     if (BtnGetVerificationCode.InvokeRequired)
                     {
                         // The "nn" in the RIS text is replaced by the seconds left.
-                        Action<string> a = new Action<string>(x => { BtnGetVerificationCode.Text = language.RIS.Replace("nn","" + x); });
+                        Action<string> a = new Action<string>(x => { BtnGetVerificationCode.Text = language.RIS.Replace("nn", x); });
                         BtnGetVerificationCode.Invoke(a, new object[] { index.ToString() });
                     }
-                    else BtnGetVerificationCode.Text = language.RIS.Replace("nn", "" + index);
+                    else BtnGetVerificationCode.Text = language.RIS.Replace("nn", index.ToString());
                     System.Threading.Thread.Sleep(1000);
                 }
                 Action a1 = new Action(() => { BtnGetVerificationCode.Text = language.SendVerificationCode; BtnGetVerificationCode.Tag = "true"; });

@@ -48,7 +48,7 @@ namespace SignInEmail.Forms
             this.BtnSure.ForeColor = System.Drawing.Color.White;
             this.BtnSure.Name = "BtnSure";
             this.BtnSure.UseVisualStyleBackColor = false;
-            this.BtnSure.Click += new System.EventHandler(this.BtnRegister_Click);
+            this.BtnSure.Click += new System.EventHandler(this.BtnSure_Click);
             // 
             // label1
             // 

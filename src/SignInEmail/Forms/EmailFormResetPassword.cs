@@ -76,7 +76,7 @@ namespace SignInEmail.Forms
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void BtnRegister_Click(object sender, EventArgs e)
+        private void BtnSure_Click(object sender, EventArgs e)
         {
             try
             {
@@ -307,7 +307,7 @@ namespace SignInEmail.Forms
                         Action<string> actionDelegate = (x) =>
                         {
                             // RIS holds the marker "nn", which is replaced with the seconds left.
-                            BtnGetVerificationCode.Text = language.RIS.Replace("nn", x.ToString());
+                            BtnGetVerificationCode.Text = language.RIS.Replace("nn", x);
                         };
                         BtnGetVerificationCode.Invoke(actionDelegate, sec.ToString());
                     }

@@ -150,7 +150,7 @@ namespace SignInPhone.Forms
         /// </summary>
         private void TxtPhoneNumber_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar != 8 && (e.KeyChar < '0' || e.KeyChar > '9'))
+            if (e.KeyChar != '\b' && (e.KeyChar < '0' || e.KeyChar > '9'))
             {
                 e.Handled = true;
             }

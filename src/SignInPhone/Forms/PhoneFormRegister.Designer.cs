@@ -100,7 +100,7 @@ namespace SignInPhone.Forms
             this.CmbIndustry.FormattingEnabled = true;
             this.CmbIndustry.Name = "CmbIndustry";
             this.CmbIndustry.TextChanged += new System.EventHandler(this.CmbIndustry_TextChanged);
-            this.CmbIndustry.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CmbAddressProvince_KeyPress);
+            this.CmbIndustry.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.CmbIndustry_KeyPress);
             // 
             // panel15
             // 

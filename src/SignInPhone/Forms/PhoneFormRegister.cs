@@ -194,8 +194,8 @@ namespace SignInPhone.Forms
         /// </summary>
         private void TxtPhoneNumber_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // 8 is backspace. Only digits and backspace are accepted from the keyboard.
-            if (e.KeyChar != 8 && (e.KeyChar < '0' || e.KeyChar > '9'))
+            // Only digits and backspace are accepted from the keyboard.
+            if (e.KeyChar != '\b' && (e.KeyChar < '0' || e.KeyChar > '9'))
             {
                 e.Handled = true;
             }
@@ -256,15 +256,15 @@ namespace SignInPhone.Forms
                     String textReturnValue = Encoding.UTF8.GetString(returnJson);
                     #endregion
                     #region 解析提取信息
-                    RegistrationReturn resigter = JsonConvert.DeserializeObject<RegistrationReturn>(textReturnValue);
-                    if (resigter.Success.ToLower() == "true")
+                    RegistrationReturn registrationReturn = JsonConvert.DeserializeObject<RegistrationReturn>(textReturnValue);
+                    if (registrationReturn.Success.ToLower() == "true")
                     {
                         MessageBox.Show(language.SuccessrRegister);
                         this.Close();
                     }
                     else
                     {
-                        MessageBox.Show(resigter.Reason);
+                        MessageBox.Show(registrationReturn.Reason);
                     }
                     #endregion
                 }
@@ -369,7 +369,7 @@ namespace SignInPhone.Forms
                             // RIS must contain "nn", which is replaced by the seconds left. With
                             // 60 passed in, the button shows 59, then 58, down to 0, about one per
                             // second, and then the normal caption returns.
-                            BtnGetVerificationCode.Text = language.RIS.Replace("nn", x.ToString());
+                            BtnGetVerificationCode.Text = language.RIS.Replace("nn", x);
                         };
 
                         BtnGetVerificationCode.Invoke(actionDelegate, new object[] { timerRecord.ToString() });
@@ -406,7 +406,7 @@ namespace SignInPhone.Forms
         /// <summary>
         /// 是否可以 输入内容
         /// </summary>
-        private void CmbAddressProvince_KeyPress(object sender, KeyPressEventArgs e)
+        private void CmbIndustry_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Typing is swallowed so that only list items can be chosen.
             e.Handled = true;
@@ -445,7 +445,7 @@ namespace SignInPhone.Forms
             // The phone number is shared by the SMS request and the registration, and it also
             // serves as the user name.
             verificationCode.phone = register.phone = TxtPhoneNumber.Text;
-            register.userName = register.phone; ;
+            register.userName = register.phone;
         }
         /// <summary>
         /// 重复密码

@@ -101,7 +101,7 @@ namespace SignInPhone.Forms
             }
         }
 
-        private void BtnRegister_Click(object sender, EventArgs e)
+        private void BtnSure_Click(object sender, EventArgs e)
         {
             try
             {
@@ -293,7 +293,7 @@ namespace SignInPhone.Forms
                     // thread.
                     if (BtnGetVerificationCode.InvokeRequired)
                     {
-                        Action<string> action = x => { BtnGetVerificationCode.Text = x.ToString() + "秒后重试"; };
+                        Action<string> action = x => { BtnGetVerificationCode.Text = x + "秒后重试"; };
                         BtnGetVerificationCode.Invoke(action, sec.ToString());
                     }
                     else
