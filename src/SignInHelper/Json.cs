@@ -73,11 +73,10 @@ namespace SignInHelper
 
             Stream stream = webResponse.GetResponseStream();
             // The JSON replies are UTF-8, so they are not decoded with the ANSI code page.
-            using StreamReader streamReader = new StreamReader(stream, System.Text.Encoding.UTF8);
+            using StreamReader streamReader = new StreamReader(stream, Encoding.UTF8);
 
-            string text = streamReader.ReadToEnd();
             // The using declarations close the reader and response, also when reading throws.
-            return (text);
+            return streamReader.ReadToEnd();
         }
 
         //返回数据Json

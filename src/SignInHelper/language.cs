@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using System.Windows.Forms;
 
 namespace SignInHelper
 {
@@ -52,11 +51,10 @@ namespace SignInHelper
         public static void GetXMLValue(string languge)
         {
             // Declared outside try so that finally can clear it even if loading fails partway.
-            Dictionary<string, string> htmlvalue = null;
+            Dictionary<string, string> xmlValues = null;
             try
             {
                 XmlDocument xml = new XmlDocument();
-                Assembly asm = Assembly.GetExecutingAssembly();
                 // The file is looked up next to the executable, not in the current working
                 // directory.
                 string path = System.AppDomain.CurrentDomain.BaseDirectory + "SignInLanguge.xml";
@@ -65,16 +63,16 @@ namespace SignInHelper
                 // SelectSingleNode returns null for an unknown language name, and the ChildNodes
                 // access then throws, which the outer catch logs, leaving every field unchanged.
                 XmlNodeList rootNode = (lanEle.SelectSingleNode(languge)).ChildNodes;
-                htmlvalue = new Dictionary<string, string>();
+                xmlValues = new Dictionary<string, string>();
                 foreach (XmlNode item in rootNode)
                 {
                     // Add throws on a repeated element name, which aborts the whole load, so each
                     // text element may appear only once per language.
-                    htmlvalue.Add(item.Name, item.InnerText);
+                    xmlValues.Add(item.Name, item.InnerText);
                 }
 
                 FieldInfo r;
-                foreach (var item in htmlvalue)
+                foreach (var item in xmlValues)
                 {
                     Type type = typeof(language);
                     //循环每个变量，进行赋值操作
@@ -101,8 +99,8 @@ namespace SignInHelper
             }
             finally
             {
-                if (htmlvalue != null)
-                    htmlvalue.Clear();
+                if (xmlValues != null)
+                    xmlValues.Clear();
             }
         #endregion
         }
